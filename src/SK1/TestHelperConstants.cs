@@ -1,0 +1,11 @@
+namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
+{
+    [ConditionalActivateMessages("AP.Safety")]
+    internal static class TestHelperConstants
+    {
+        /// <summary>
+        /// Holds the value 2 as a long; no behaviour of the shown code depends on it.
+        /// </summary>
+        public const long TWO = 2L;
+    }
+}
