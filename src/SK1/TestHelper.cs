@@ -15,6 +15,11 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
         private static readonly Guid ID_MT_SAFETYGSDMLCONVERTER = new Guid("8979E070-ED45-4CD3-9B14-C5F22E2E3E66");
         #endregion
 
+        /// <summary>
+        /// Bits per byte, for turning byte counts into bit counts.
+        /// </summary>
+        internal const uint BITS_PER_BYTE = 8;
+
         static TestHelper()
         {
             TestHelperInit();
