@@ -74,6 +74,8 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
         private ErrorID? Convert(string nativeDesc, string submoduleID, string deviceName, string sddFileName, string creatorInfo,
                                  IODataList inputs, IODataList outputs)
         {
+            inputs = ManipulateIncomingObject(inputs, "Inputs") as IODataList;
+            outputs = ManipulateIncomingObject(outputs, "Outputs") as IODataList;
             if (string.IsNullOrEmpty(sddFileName) || (inputs == null) || (outputs == null))
             {
                 return ErrorID.InvalidParameter;
@@ -91,7 +93,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             if (_safe)
             {
                 FParameterRecordDataInternal fParamData = new FParameterRecordDataInternal();
-                fParamData.InitData(FParameterRecordData);
+                fParamData.InitData(ManipulateIncomingObject(FParameterRecordData, "FParameterRecordData") as IFParameterRecordData);
                 ErrorID? error = CheckSafeData(fParamData, ioData);
                 if (error != null)
                 {
@@ -105,6 +107,24 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             }
 
             return WriteSDD(sddFileName, sdd);
+        }
+
+        /// <summary>
+        /// Hands an object taken in from the host to the registered test driver's manager, which
+        /// may swap it; without a manager the object stays as it is.
+        /// </summary>
+        private static object ManipulateIncomingObject(object objectData, string dataIdentifier)
+        {
+            DataManipulationMgr manager = TestHelper.DataManipulationManager;
+            if (manager != null)
+            {
+                return manager.ManipulateIncomingObject(objectData, dataIdentifier);
+            }
+            else
+            {
+                TestHelper.DoNothingButRespectCodingRules();
+                return objectData;
+            }
         }
 
         /// <summary>
