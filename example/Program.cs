@@ -1,3 +1,5 @@
+// Stand-in for the ElreVia host: a short example host that loads the plug-in and converts a
+// submodule description file.
 using System;
 using System.Globalization;
 using System.Linq;
