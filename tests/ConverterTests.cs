@@ -86,6 +86,23 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
       Assert.Equal(new[] { "64 32", "0 64" }, crc.Elements("blob_section").Select(Section));
     }
 
+    [Fact]
+    public void SafeSddWithVersion1AndHiddenWatchdogTime()
+    {
+      // Hidden, F_WD_Time leaves F_ParamDescCRC and enters F_Par_CRC as 0; version 1 has a 16-bit checksum.
+      ISafeSubmoduleConverter converter = Host.SafeConverter(paramDescCrc: 35596, parCrc: 63099);
+      converter.FParameterRecordData.WdTime.Visible = false;
+      converter.IoStructureDescVersion = 1;
+      converter.IoStructureDescCRC = 18046;
+
+      XElement sdd = Host.Convert(converter, Host.SafeInputs(), Host.SafeOutputs(), out bool written, out uint errorId);
+
+      Assert.True(written, "error " + errorId);
+      XElement wdTime = sdd.Element("parameters").Element("param_list").Elements("param").ElementAt(7);
+      Assert.Equal("F_WD_Time true 0", string.Join(" ", new[] { "name", "hide", "default_value" }
+                                                          .Select(a => (string)wdTime.Attribute(a))));
+    }
+
     /// <summary>
     /// Each case breaks one check of the safe converter, in the order in which they are made.
     /// </summary>
@@ -140,7 +157,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
     }
 
     [Fact]
-    public void FileNameAndFolderErrors()
+    public void FileNameFolderAndXmlErrors()
     {
       ISubmoduleConverter converter = Host.Factory().GetSubmoduleConverter();
       uint errorId;
@@ -152,6 +169,12 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
       Assert.False(converter.CreateSDD("d", "id", "name", missingFolder, "c", new IODataList(), new IODataList(),
                                        out errorId));
       Assert.Equal((uint)ErrorID.FileCreateError, errorId);
+
+      // A control character cannot be written in XML; the file begun is removed again.
+      converter.DefaultTexts["T_BAD"] = "\u0001";
+      Assert.Null(Host.Convert(converter, Host.List(Host.Item(IoDataType.I16, "T_BAD")), new IODataList(),
+                               out bool written, out errorId));
+      Assert.Equal((uint)ErrorID.XMLError, errorId);
     }
 
     private static string Describe(XElement channel)
