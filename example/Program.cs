@@ -21,12 +21,6 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Example
 
     private static int Main(string[] args)
     {
-      if (args.Length != 2)
-      {
-        Console.Error.WriteLine("usage: dotnet run --project example -- <submodule.xml> <out.sdd>");
-        return 2;
-      }
-
       Assembly plugIn = Assembly.Load("PELTELOR.ElreVia.SafetyGSDMLConverter");
       Type factoryType = plugIn.GetTypes().Single(t => typeof(IConverterFactory).IsAssignableFrom(t) &&
                                                        t.GetCustomAttribute<TypeGuidAttribute>()?.Guid == FactoryGuid);
