@@ -158,9 +158,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter
           return 5;
         case IoDataType.IPv4_Address:
         case IoDataType.Time:
-          return 6;
         case IoDataType.MAC_Address:
-          return 7;
+          return 6;
         case IoDataType.U64:
         case IoDataType.I64:
         case IoDataType.Float64:

@@ -20,7 +20,8 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
       bits.BitItems[0] = "T_ESTOP";
       IODataList inputs = Host.List(bits, Host.Item(IoDataType.I16, "T_SPEED"),
                                     Host.Item(IoDataType.OctetString, "T_DATA", length: 3),
-                                    Host.Item(IoDataType.XSUP, "T_STATUS"));
+                                    Host.Item(IoDataType.XSUP, "T_STATUS"),
+                                    Host.Item(IoDataType.MAC_Address, "T_MAC"));
 
       XElement sdd = Host.Convert(converter, inputs, new IODataList(), out bool written, out uint errorId, "old");
 
@@ -28,14 +29,17 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
       Assert.Equal(0u, errorId);
       Assert.Equal("module.sdd", (string)sdd.Element("info").Attribute("file_id"));
       Assert.Equal("Unsafe SDD V1.0", (string)sdd.Element("protocol_info").Attribute("name"));
-      Assert.Equal("56", (string)sdd.Element("io_structure").Element("inputs").Attribute("bit_length"));
+      Assert.Equal("104", (string)sdd.Element("io_structure").Element("inputs").Attribute("bit_length"));
       XElement[] channels = Host.Channels(sdd, "inputs");
-      Assert.Equal(new[] { "struct 0 8 Safe inputs", "int 8 16 Speed", "array 24 24 T_DATA" },
+      Assert.Equal(new[] { "struct 0 8 Safe inputs", "int 8 16 Speed", "array 24 24 T_DATA", "struct 56 48 T_MAC" },
                    channels.Select(Describe));
       Assert.Equal("BYTE", (string)channels[0].Attribute("logical_type"));
       Assert.Equal(new[] { "bits 0 1 Emergency stop", "bits 1 1 Bit1" },
                    channels[0].Elements("channel").Take(2).Select(Describe));
       Assert.Equal("3", (string)channels[2].Attribute("elements"));
+      // A MAC address is six octets.
+      Assert.Equal("0 8 16 24 32 40",
+                   string.Join(" ", channels[3].Elements("channel").Select(c => (string)c.Attribute("bit_offset"))));
       Assert.Empty(Host.Channels(sdd, "outputs"));
     }
 

@@ -619,38 +619,38 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
                             uintItem
                         };
                     break;
-                // Six sub-channels: 16 bits, then four of 8 bits, ending at bit 56.
+                // Six sub-channels of 8 bits, one per octet, ending at bit 48.
                 case IoDataType.MAC_Address:
                     {
                         channel.type = channelTypeType.@struct;
                         channelType uintItem0 = new channelType();
                         uintItem0.type = channelTypeType.@uint;
                         uintItem0.bit_offset = 0;
-                        uintItem0.bit_length = 16;
+                        uintItem0.bit_length = 8;
 
                         channelType uintItem1 = new channelType();
                         uintItem1.type = channelTypeType.@uint;
-                        uintItem1.bit_offset = 16;
+                        uintItem1.bit_offset = 8;
                         uintItem1.bit_length = 8;
 
                         channelType uintItem2 = new channelType();
                         uintItem2.type = channelTypeType.@uint;
-                        uintItem2.bit_offset = 24;
+                        uintItem2.bit_offset = 16;
                         uintItem2.bit_length = 8;
 
                         channelType uintItem3 = new channelType();
                         uintItem3.type = channelTypeType.@uint;
-                        uintItem3.bit_offset = 32;
+                        uintItem3.bit_offset = 24;
                         uintItem3.bit_length = 8;
 
                         channelType uintItem4 = new channelType();
                         uintItem4.type = channelTypeType.@uint;
-                        uintItem4.bit_offset = 40;
+                        uintItem4.bit_offset = 32;
                         uintItem4.bit_length = 8;
 
                         channelType uintItem5 = new channelType();
                         uintItem5.type = channelTypeType.@uint;
-                        uintItem5.bit_offset = 48;
+                        uintItem5.bit_offset = 40;
                         uintItem5.bit_length = 8;
 
                         channel.channel = new channelType[]
