@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
       XElement protocol = sdd.Element("protocol_info");
       Assert.Equal("PROFIsafe SDD V1.0", (string)protocol.Attribute("name"));
       Assert.Equal("80", (string)protocol.Element("stack_params_info").Element("blob_section").Attribute("bit_length"));
-      Assert.Equal("GSDML-V2.3-Vendor-Device.xml, IDS_F1, F_ParamDescCRC=9302, F_IO_StructureDescCRC=3703090095",
+      Assert.Equal("GSDML-V2.3-Vendor-Device.xml, IDS_F1, F_ParamDescCRC=36541, F_IO_StructureDescCRC=3703090095",
                    (string)sdd.Element("info").Attribute("device_info"));
       XElement parameters = sdd.Element("parameters");
       Assert.Equal(new[] { "F_Check_iPar", "F_SIL", "F_CRC_Length", "F_Block_ID", "F_Par_Version", "F_Source_Add",
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
     [Fact]
     public void SafeSddWithIParCrcInTheBlockHashesItFirst()
     {
-      XElement sdd = Host.Convert(Host.SafeConverter(blockId: 1, iParCrc: 305419896, paramDescCrc: 36303, parCrc: 5097),
+      XElement sdd = Host.Convert(Host.SafeConverter(blockId: 1, iParCrc: 305419896, paramDescCrc: 10020, parCrc: 5097),
                                   Host.SafeInputs(), Host.SafeOutputs(), out bool written, out uint _);
 
       Assert.True(written);
@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
     public void SafeSddWithVersion1AndHiddenWatchdogTime()
     {
       // Hidden, F_WD_Time leaves F_ParamDescCRC and enters F_Par_CRC as 0; version 1 has a 16-bit checksum.
-      ISafeSubmoduleConverter converter = Host.SafeConverter(paramDescCrc: 22228, parCrc: 63099);
+      ISafeSubmoduleConverter converter = Host.SafeConverter(paramDescCrc: 35596, parCrc: 63099);
       converter.FParameterRecordData.WdTime.Visible = false;
       converter.IoStructureDescVersion = 1;
       converter.IoStructureDescCRC = 18046;
@@ -121,8 +121,8 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
     [InlineData("boolChannel", ErrorID.InternalError)]
     public void SafeChecksFailWithTheirErrorAndWriteNothing(string fault, ErrorID expected)
     {
-      // F_Par_CRC 35 has F_ParamDescCRC 56727, so only the F_Par_CRC check fails.
-      ISafeSubmoduleConverter converter = (fault == "parCrc") ? Host.SafeConverter(paramDescCrc: 56727, parCrc: 35)
+      // F_Par_CRC 35 has F_ParamDescCRC 30588, so only the F_Par_CRC check fails.
+      ISafeSubmoduleConverter converter = (fault == "parCrc") ? Host.SafeConverter(paramDescCrc: 30588, parCrc: 35)
                                                               : Host.SafeConverter();
       IODataList outputs = Host.SafeOutputs();
       IODataList inputs = Host.SafeInputs();

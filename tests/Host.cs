@@ -29,11 +29,11 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
     }
 
     /// <summary>
-    /// The submodule sketched in the README's example: F_ParamDescCRC 9302, F_Par_CRC 34;
-    /// with F_Block_ID 1 and F_iPar_CRC 305419896: 36303 and 5097.
+    /// The submodule sketched in the README's example: F_ParamDescCRC 36541, F_Par_CRC 34;
+    /// with F_Block_ID 1 and F_iPar_CRC 305419896: 10020 and 5097.
     /// </summary>
     internal static ISafeSubmoduleConverter SafeConverter(ushort blockId = 0, uint iParCrc = 0,
-                                                          ushort paramDescCrc = 9302, ushort parCrc = 34)
+                                                          ushort paramDescCrc = 36541, ushort parCrc = 34)
     {
       ISafeSubmoduleConverter converter = Factory().GetSafeSubmoduleConverter();
       IFParameterRecordData record = converter.FParameterRecordData;

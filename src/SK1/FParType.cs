@@ -4,10 +4,10 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
     internal static class FParType
     {
         /// <summary>
-        /// The type codes that each parameter adds to F_ParamDescCRC.
+        /// Bit and BitArea share code 0x00, so the code alone cannot tell them apart.
         /// </summary>
         public const byte Bit = 0x00;
-        public const byte BitArea = 0x01;
+        public const byte BitArea = 0x00;
         public const byte Unsigned16 = 0x02;
         public const byte Unsigned32 = 0x03;
     }

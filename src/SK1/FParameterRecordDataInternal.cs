@@ -129,15 +129,15 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
       CheckiPar = new FCheckiPar();
       Sil = new FSil();
       CrcLength = new FCRCLength();
-      // Type 0 (Bit) and 1 (BitArea) mark a bit-field parameter, 2 a 16-bit parameter and 3 a
-      // 32-bit parameter, as BitLength maps them. Setting BitField requires type 0 or 1.
-      BlockID  = new RangeParameter<ushort>("F_Block_ID", FParType.BitArea);
+      // Type 0 marks a bit-field parameter, 2 a 16-bit parameter and 3 a 32-bit parameter, as
+      // BitLength maps them. Setting BitField requires type 0.
+      BlockID  = new RangeParameter<ushort>("F_Block_ID", 0);
       BlockID.BitField = new BitField(BitField.F_Block_ID_FirstBit, BitField.F_Block_ID_LastBit);
       SourceAdd = new RangeParameter<ushort>("F_Source_Add", 2);
       DestAdd = new RangeParameter<ushort>("F_Dest_Add", 2);
       WdTime = new RangeParameter<ushort>("F_WD_Time", 2);
       ParCRC = new RangeParameter<ushort>("F_Par_CRC", 2);
-      ParVersion = new RangeParameter<ushort>("F_Par_Version", FParType.BitArea);
+      ParVersion = new RangeParameter<ushort>("F_Par_Version", 0);
       ParVersion.BitField = new BitField(BitField.F_Par_Version_FirstBit, BitField.F_Par_Version_LastBit);
       iParCRC = new RangeParameter<uint>("F_iPar_CRC", 3);
     }
@@ -248,9 +248,9 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
       }
       set
       {
-        // A bit field is allowed only on Bit and BitArea parameters, so the assert fails if it is
-        // set on a 16- or 32-bit parameter.
-        ExceptionFactory.Assert((Type == FParType.Bit) || (Type == FParType.BitArea));
+        // A bit field is allowed only on type 0 parameters, so the assert fails if it is set on a
+        // 16- or 32-bit parameter.
+        ExceptionFactory.Assert(Type == 0);
         _bitField = value;
       }
     }
@@ -421,7 +421,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
   internal class FSil : AbstractEnumParameter<FSILValue>
   {
     internal FSil()
-      : base("F_SIL", FParType.BitArea)
+      : base("F_SIL", 0)
     {
       BitField = new BitField(BitField.F_SIL_FirstBit, BitField.F_SIL_LastBit);
     }
@@ -465,7 +465,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
   internal class FCRCLength : AbstractEnumParameter<FCRCLengthValue>
   {
     internal FCRCLength()
-      : base("F_CRC_Length", FParType.BitArea)
+      : base("F_CRC_Length", 0)
     {
       BitField = new BitField(BitField.F_CRC_Length_FirstBit, BitField.F_CRC_Length_LastBit);
     }
