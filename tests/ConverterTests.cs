@@ -107,6 +107,30 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.Tests
                                                           .Select(a => (string)wdTime.Attribute(a))));
     }
 
+    [Fact]
+    public void SafeSddOfAPublishedFParameterRecord()
+    {
+      // The F-parameters of a published device file, with its F_ParamDescCRC 65037 and F_Par_CRC 49406.
+      ISafeSubmoduleConverter converter = Host.SafeConverter(paramDescCrc: 65037, parCrc: 49406);
+      IFParameterRecordData record = converter.FParameterRecordData;
+      record.CheckiPar.Visible = false;
+      record.Sil.DefaultValue = FSILValue.V20;
+      record.Sil.AllowedValues.Remove(FSILValue.V30);
+      record.CrcLength.Visible = false;
+      record.DestAdd.DefaultValue = 1;
+      record.WdTime.DefaultValue = 100;
+      record.WdTime.Min = 80;
+      record.WdTime.Max = 10000;
+      record.iParCRC.Visible = false;
+      converter.IoStructureDescCRC = 4012071982;
+
+      Host.Convert(converter, Host.List(Host.Item(IoDataType.U8, "T_IN")), new IODataList(),
+                   out bool written, out uint errorId);
+
+      Assert.True(written, "error " + errorId);
+      Assert.Equal(0u, errorId);
+    }
+
     /// <summary>
     /// Each case breaks one check of the safe converter, in the order in which they are made.
     /// </summary>
