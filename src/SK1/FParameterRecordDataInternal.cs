@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.ProfinetIO.ExternalConverter;
-using PELTELOR.ElreVia.SafetyGSDMLConverter.SK1;
 
 namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
 {
@@ -129,17 +128,17 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
       CheckiPar = new FCheckiPar();
       Sil = new FSil();
       CrcLength = new FCRCLength();
-      // Type 0 marks a bit-field parameter, 2 a 16-bit parameter and 3 a 32-bit parameter, as
-      // BitLength maps them. Setting BitField requires type 0.
-      BlockID  = new RangeParameter<ushort>("F_Block_ID", 0);
+      // Bit and BitArea mark a bit-field parameter, Unsigned16 a 16-bit parameter and Unsigned32 a
+      // 32-bit parameter, as BitLength maps them. Setting BitField requires Bit or BitArea.
+      BlockID  = new RangeParameter<ushort>(FParName.F_Block_ID, FParType.BitArea);
       BlockID.BitField = new BitField(BitField.F_Block_ID_FirstBit, BitField.F_Block_ID_LastBit);
-      SourceAdd = new RangeParameter<ushort>("F_Source_Add", 2);
-      DestAdd = new RangeParameter<ushort>("F_Dest_Add", 2);
-      WdTime = new RangeParameter<ushort>("F_WD_Time", 2);
-      ParCRC = new RangeParameter<ushort>("F_Par_CRC", 2);
-      ParVersion = new RangeParameter<ushort>("F_Par_Version", 0);
+      SourceAdd = new RangeParameter<ushort>(FParName.F_Source_Add, FParType.Unsigned16);
+      DestAdd = new RangeParameter<ushort>(FParName.F_Dest_Add, FParType.Unsigned16);
+      WdTime = new RangeParameter<ushort>(FParName.F_WD_Time, FParType.Unsigned16);
+      ParCRC = new RangeParameter<ushort>(FParName.F_Par_CRC, FParType.Unsigned16);
+      ParVersion = new RangeParameter<ushort>(FParName.F_Par_Version, FParType.BitArea);
       ParVersion.BitField = new BitField(BitField.F_Par_Version_FirstBit, BitField.F_Par_Version_LastBit);
-      iParCRC = new RangeParameter<uint>("F_iPar_CRC", 3);
+      iParCRC = new RangeParameter<uint>(FParName.F_iPar_CRC, FParType.Unsigned32);
     }
 
 
@@ -248,9 +247,9 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
       }
       set
       {
-        // A bit field is allowed only on type 0 parameters, so the assert fails if it is set on a
-        // 16- or 32-bit parameter.
-        ExceptionFactory.Assert(Type == 0);
+        // A bit field is allowed only on Bit and BitArea parameters, which share one code, so the
+        // assert fails if it is set on a 16- or 32-bit parameter.
+        ExceptionFactory.Assert(Type == FParType.Bit);
         _bitField = value;
       }
     }
@@ -281,14 +280,14 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
           return (uint)BitField.LastBit - BitField.FirstBit + 1;
         }
 
-        if (Type == 2)
+        if (Type == FParType.Unsigned16)
         {
           return 16;
         }
 
-        // Any type other than a bit field or type 2 must be type 3; an unnamed parameter from the
-        // default constructor has type 0 and no bit field, so it fails here.
-        ExceptionFactory.Assert(Type == 3);
+        // Any type other than a bit field or Unsigned16 must be Unsigned32; an unnamed parameter
+        // from the default constructor has type 0 and no bit field, so it fails here.
+        ExceptionFactory.Assert(Type == FParType.Unsigned32);
         return 32;
       }
     }
@@ -381,7 +380,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
   internal class FCheckiPar : AbstractEnumParameter<FCheckiParValue>
   {
     internal FCheckiPar()
-      : base("F_Check_iPar", 0)
+      : base(FParName.F_Check_iPar, FParType.Bit)
     {
        BitField = new BitField(BitField.F_Check_iPar_FirstBit, BitField.F_Check_iPar_LastBit);
     }
@@ -421,7 +420,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
   internal class FSil : AbstractEnumParameter<FSILValue>
   {
     internal FSil()
-      : base("F_SIL", 0)
+      : base(FParName.F_SIL, FParType.BitArea)
     {
       BitField = new BitField(BitField.F_SIL_FirstBit, BitField.F_SIL_LastBit);
     }
@@ -465,7 +464,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
   internal class FCRCLength : AbstractEnumParameter<FCRCLengthValue>
   {
     internal FCRCLength()
-      : base("F_CRC_Length", 0)
+      : base(FParName.F_CRC_Length, FParType.BitArea)
     {
       BitField = new BitField(BitField.F_CRC_Length_FirstBit, BitField.F_CRC_Length_LastBit);
     }
