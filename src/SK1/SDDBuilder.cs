@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             crc_info.start_value = 0;
             // Must match the 16-bit polynomial the calculator uses and the 16-bit bit_length
             // below, or the stated checksum cannot be reproduced.
-            crc_info.polynom = 0x4EAB;
+            crc_info.polynom = ProfiSafeCRCCalculator.CRC_POLYNOM16;
             crc_info.bit_offset = fCrcOffset * BITS;
             crc_info.bit_length = 16;
             // Set to 1, so a computed checksum of zero is written as 1.
@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             blob_section_crc_0.bit_offset = 0;
             // The first 8 bytes, flags through watchdog time, are hashed; the checksum field
             // itself is left out.
-            blob_section_crc_0.bit_length = 8 * 8;
+            blob_section_crc_0.bit_length = DEFAULT_F_PAR_CRC_OFFSET * BITS;
 
             if (idParCrc)
             {
@@ -150,8 +150,8 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
                 params_facetTypeCrc_infoBlob_section blob_section_crc_1 = new params_facetTypeCrc_infoBlob_section();
                 // Covers the 4 iParCRC bytes at byte 8. It comes first in the array, so the
                 // iParCRC is hashed ahead of the other eight bytes.
-                blob_section_crc_1.bit_offset = 8 * 8;
-                blob_section_crc_1.bit_length = 4 * 8;
+                blob_section_crc_1.bit_offset = DEFAULT_F_PAR_CRC_OFFSET * BITS;
+                blob_section_crc_1.bit_length = IPAR_CRC_LENGTH * BITS;
                 crc_info.blob_section = new params_facetTypeCrc_infoBlob_section[] { blob_section_crc_1,
                                                                                      blob_section_crc_0 };
             }
