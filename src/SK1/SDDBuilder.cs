@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
         private const uint MIN_F_PARAM_LENGTH = 10;
         /// <summary>
         /// Byte offsets inside the F-parameter block. The checksum offset applies only without an
-        /// iParCRC; with one it moves back by IPAR_CRC_LENGTH.
+        /// iParCRC; with one it moves up by IPAR_CRC_LENGTH.
         /// </summary>
         private const uint F_PRM_FLAG1_OFFSET = 0;
         private const uint F_PRM_FLAG2_OFFSET = 1;
@@ -98,8 +98,8 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             // 14 bytes with the checksum at byte 12.
             uint fParamLength = MIN_F_PARAM_LENGTH;
             uint fCrcOffset = DEFAULT_F_PAR_CRC_OFFSET;
-            bool idParCrc = FParameterRecordDataInternal.IParCRCInBlockId(fParamData);
-            if (idParCrc)
+            bool iParCrcInBlock = FParameterRecordDataInternal.IParCRCInBlockId(fParamData);
+            if (iParCrcInBlock)
             {
                 ExceptionFactory.Assert(fParamData.iParCRCSpecified);
                 fParamLength += IPAR_CRC_LENGTH;
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             protocol_blob_section.type = "protocol_config";
             // One blob section covers the whole F-parameter block, 80 or 112 bits long.
             sdDevice.protocol_info.stack_params_info = new safety_device_facetProtocol_infoBlob_section[] { protocol_blob_section };
-            // Byte 6 is the F_WD_Time offset; it is set without a constant.
+            // The module address is F_Dest_Add, the parameter with id 6 in the list below.
             sdDevice.protocol_info.module_adr_param = 6;
             sdDevice.protocol_info.module_adr_paramSpecified = true;
 
@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             // itself is left out.
             blob_section_crc_0.bit_length = DEFAULT_F_PAR_CRC_OFFSET * BITS;
 
-            if (idParCrc)
+            if (iParCrcInBlock)
             {
                 ExceptionFactory.Assert(fParamData.iParCRCSpecified);
                 params_facetTypeCrc_infoBlob_section blob_section_crc_1 = new params_facetTypeCrc_infoBlob_section();
@@ -376,9 +376,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             }
          
             ExceptionFactory.Assert(enumParameter.BitField != null);
-            {
-                paramType.bit_offset = byteOffset * TestHelper.BITS_PER_BYTE + enumParameter.BitField.FirstBit;
-            }
+            paramType.bit_offset = byteOffset * TestHelper.BITS_PER_BYTE + enumParameter.BitField.FirstBit;
             paramType.bit_length = enumParameter.BitLength;
             paramType.type = params_facetTypeParamType.@enum;
 
@@ -414,7 +412,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
         /// </summary>
         private params_facetTypeParam CreateImplicitParam(uint id, string name, string infoTxt)
         {
-            params_facetTypeParam implicitParam = new params_facetTypeParam()
+            return new params_facetTypeParam()
             {
                 id = id,
                 type = params_facetTypeParamType.text,
@@ -426,8 +424,6 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
                 read_only = true,
                 default_value = infoTxt
             };
-
-            return implicitParam;
         }
 
         /// <summary>
@@ -445,12 +441,12 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
             safetyInputs.bit_length = inputBitLength;
             ios.inputs = safetyInputs;
 
-            io_sectionType safetyoutputs = new io_sectionType();
+            io_sectionType safetyOutputs = new io_sectionType();
             uint outputBitLength = 0;
             List<channelType> outputChannels = CreateIOChannels(ioData.Outputs, out outputBitLength);
-            safetyoutputs.channel = outputChannels.ToArray();
-            safetyoutputs.bit_length = outputBitLength;
-            ios.outputs = safetyoutputs;
+            safetyOutputs.channel = outputChannels.ToArray();
+            safetyOutputs.bit_length = outputBitLength;
+            ios.outputs = safetyOutputs;
 
             return ios;
         }
