@@ -163,13 +163,13 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
       byte fParBool = 0;
 
       //F_Check_iPar
-      AbstractEnumParameter<FCheckiParValue> checiParValue = fparData.CheckiPar;
-      if (checiParValue.Visible)
+      AbstractEnumParameter<FCheckiParValue> checkiParValue = fparData.CheckiPar;
+      if (checkiParValue.Visible)
       {
-        ushort value = checiParValue.GetValue(checiParValue.DefaultValue);
+        ushort value = checkiParValue.GetValue(checkiParValue.DefaultValue);
         // The shift is truncated to a byte, so a value wider than its bit field overwrites
         // neighbouring bits without any error.
-        fParBool |= (byte)(value << checiParValue.BitOffset);
+        fParBool |= (byte)(value << checkiParValue.BitOffset);
       }
       else
       {
