@@ -144,10 +144,10 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
 
                 switch (item.DataType)
                 {
-                    // A composite axis item adds five bytes to the composite count, written as 6 -
-                    // 1, whatever its own byte length is.
+                    // A composite axis item adds five bytes to the composite count, whatever its
+                    // own byte length is.
                     case IoDataType.AXIS_CONTROL:
-                        _countInputBytesComposite += 6 - 1;
+                        _countInputBytesComposite += 5;
                         break;
                     // An axis item of two 8-bit values adds two bytes to its own counter; version
                     // 1 descriptions must keep this counter at zero.
@@ -212,7 +212,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
                 switch (item.DataType)
                 {
                     case IoDataType.AXIS_CONTROL:
-                        _countOutputBytesComposite += 6 - 1;
+                        _countOutputBytesComposite += 5;
                         break;
                     case IoDataType.AXIS_U8_U8:
                         _countOutputBytesU8U8 += 2;
