@@ -414,7 +414,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
 
   #region FSil
   /// <summary>
-  /// FSLL der .gsdml
+  /// FSIL der .gsdml
   /// </summary>
   [ConditionalActivateMessages("AP.Safety")]
   internal class FSil : AbstractEnumParameter<FSILValue>
