@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
     internal static class TestHelperConstants
     {
         /// <summary>
-        /// Holds the value 2 as a long; no behaviour of the shown code depends on it.
+        /// Holds the value 2 as a long; no code of the plug-in reads it.
         /// </summary>
         public const long TWO = 2L;
     }
